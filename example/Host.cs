@@ -24,6 +24,7 @@ public static class Host
         Engine.Reset();
         Scenes.Register();
         SceneManager.LoadScene("Main Menu");
+        Console.WriteLine(Help);
         Advance();
     }
 
