@@ -272,12 +272,9 @@ namespace UnityEngine
                 }
                 foreach (var message in new[] { "FixedUpdate", "Update" })
                 {
-                    foreach (var b in behaviours.Where(b => b.started))
+                    foreach (var b in behaviours.Where(b => b.started && b.isActiveAndEnabled))
                     {
-                        if (b.isActiveAndEnabled)
-                        {
-                            Send(b, message, null);
-                        }
+                        Send(b, message, null);
                     }
                 }
                 foreach (var c in coroutines.ToList())
