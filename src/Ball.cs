@@ -48,10 +48,11 @@ public class Ball : MonoBehaviour
         }
     }
     /// <summary>
-    /// Puts the ball back for a new throw; velocity is not cleared here, only angular velocity.
+    /// Puts the ball back for a new throw, at rest, so the next throw's impulse starts from zero.
     /// </summary>
     public void ResetBall()
     {
+        rb.linearVelocity = Vector3.zero;
         rb.angularVelocity = Vector3.zero;
         rb.constraints = RigidbodyConstraints.FreezePositionY;
         transform.position = ballPosition.transform.position;

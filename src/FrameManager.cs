@@ -81,16 +81,27 @@ public class FrameManager : MonoBehaviour
                 currentTotal += score;
                 overallTotalText.text = currentTotal.ToString();
             }
+            // After two strikes in a row, this throw is the earlier one's second bonus throw; the
+            // later strike's running total rises with it.
+            if (currentFrame > 1 && frames[currentFrame - 1].strike && frames[currentFrame - 2].strike)
+            {
+                frames[currentFrame - 2].totalOnFrame += score;
+                frameTotals[currentFrame - 2].text = frames[currentFrame - 2].totalOnFrame.ToString();
+                frames[currentFrame - 1].totalOnFrame += score;
+                frameTotals[currentFrame - 1].text = frames[currentFrame - 1].totalOnFrame.ToString();
+                currentTotal += score;
+                overallTotalText.text = currentTotal.ToString();
+            }
             if (score == 10) // strike
             {
                 frames[currentFrame].strike = true;
                 firstScores[currentFrame].text = "X";
-                // Back-to-back strikes: 20 more is credited to the earlier frame here.
+                // Back-to-back strikes: this strike's 10 is credited to the earlier frame here.
                 if (currentFrame != 0 && frames[currentFrame - 1].strike)
                 {
-                    frames[currentFrame - 1].totalOnFrame += 20;
+                    frames[currentFrame - 1].totalOnFrame += 10;
                     frameTotals[currentFrame - 1].text = frames[currentFrame - 1].totalOnFrame.ToString();
-                    currentTotal += 20;
+                    currentTotal += 10;
                     overallTotalText.text = currentTotal.ToString();
                 }
                 // In frame 10 a strike gives another throw instead of ending the frame.
@@ -112,15 +123,17 @@ public class FrameManager : MonoBehaviour
         {
             frames[currentFrame].secondThrow = score;
             secondScores[currentFrame].text = score.ToString();
-            // After a strike, both throws of this frame go to the earlier frame as bonus.
+            // After a strike, both throws of this frame go to the earlier frame as bonus; a frame-10
+            // strike was credited when it was thrown, so only this throw is added.
             if (currentFrame != 0 && frames[currentFrame - 1].strike)
             {
-                frames[currentFrame - 1].totalOnFrame += frames[currentFrame].firstThrow + score;
+                int bonus = frames[currentFrame].strike ? score : frames[currentFrame].firstThrow + score;
+                frames[currentFrame - 1].totalOnFrame += bonus;
                 frameTotals[currentFrame - 1].text = frames[currentFrame - 1].totalOnFrame.ToString();
-                currentTotal += frames[currentFrame].firstThrow + score;
+                currentTotal += bonus;
                 overallTotalText.text = currentTotal.ToString();
             }
-            if (frames[currentFrame].firstThrow + frames[currentFrame].secondThrow == 10) // spare
+            if (!frames[currentFrame].strike && frames[currentFrame].firstThrow + frames[currentFrame].secondThrow == 10) // spare
             {
                 frames[currentFrame].spare = true;
                 secondScores[currentFrame].text = "/";
@@ -140,7 +153,8 @@ public class FrameManager : MonoBehaviour
                 frames[currentFrame].strike = true;
                 thirdScore.text = "X";
             }
-            else if (frames[currentFrame].secondThrow + frames[currentFrame].thirdThrow == 10 && !frames[currentFrame].spare) // spare
+            else if (frames[currentFrame].secondThrow + frames[currentFrame].thirdThrow == 10 && !frames[currentFrame].spare
+                && frames[currentFrame].secondThrow != 10) // spare
             {
                 frames[currentFrame].spare = true;
                 thirdScore.text = "/";

@@ -78,6 +78,8 @@ public class Wizard : MonoBehaviour
             else if (currentState.command == "Game Over")
             {
                 dialogueBox.SetActive(false);
+                StopCoroutine(talkingAudioCoroutine);
+                audioSource.enabled = false;
                 player.SetActive(false);
                 ball.SetActive(false);
                 gm.playing = "Game Over";
@@ -128,7 +130,7 @@ public class Wizard : MonoBehaviour
                         {
                             secondFinalScore = "X";
                         }
-                        else if (firstScores[i] + secondScores[i] == 10)
+                        else if (firstScores[i] != 10 && firstScores[i] + secondScores[i] == 10)
                         {
                             secondFinalScore = "/";
                         }
@@ -140,7 +142,7 @@ public class Wizard : MonoBehaviour
                         {
                             thirdFinalScore = "X";
                         }
-                        else if (secondScores[i] + thirdScore == 10 && firstScores[i] + secondScores[i] != 10)
+                        else if (secondScores[i] + thirdScore == 10 && firstScores[i] + secondScores[i] != 10 && secondScores[i] != 10)
                         {
                             thirdFinalScore = "/";
                         }
@@ -155,6 +157,7 @@ public class Wizard : MonoBehaviour
         }
         else
         {
+            StopCoroutine(talkingAudioCoroutine);
             PlayDialogue(currentState.nextState);
         }
     }

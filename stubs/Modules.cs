@@ -30,11 +30,11 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public RigidbodyConstraints constraints;
-        public Vector3 velocity, angularVelocity;
+        public Vector3 linearVelocity, angularVelocity;
         public bool isKinematic;
 
         /// <summary>An impulse on a body of mass 1.</summary>
-        public void AddForce(Vector3 force, ForceMode mode) => velocity = velocity + force;
+        public void AddForce(Vector3 force, ForceMode mode) => linearVelocity = linearVelocity + force;
     }
 
     public class Collider : Component { }

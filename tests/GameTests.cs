@@ -109,9 +109,9 @@ public class GameTests
         Assert.Contains("Frame 1 Second: /", Play(Frame("pins 7", "pins 3")));
         Assert.Contains("Frame 1 Total: 15\nFrame 2 First: 5\nFrame 2 Second: 2\nFrame 2 Total: 22", Play(Frame("pins 5", "pins 2")));
         Assert.Contains("Frame 3 First: X\nFrame 3 Total: 39\nFrame 4 First: 3\nFrame 4 Second: 4\nFrame 4 Total: 46", Play(Frame("pins 10", "pins 3", "pins 4")));
-        // Back-to-back strikes credit 20 to the first at once, then the next frame's two throws to the second.
+        // Back-to-back strikes: the first earns the second's 10 and the next first throw, the second the next two throws.
         string screen = Play(Frame("pins 10", "pins 10", "pins 1", "pins 1"));
-        Assert.Contains("Frame 5 First: X\nFrame 5 Total: 76\nFrame 6 First: X\nFrame 6 Total: 88\nFrame 7 First: 1\nFrame 7 Second: 1\nFrame 7 Total: 90", screen);
+        Assert.Contains("Frame 5 First: X\nFrame 5 Total: 67\nFrame 6 First: X\nFrame 6 Total: 79\nFrame 7 First: 1\nFrame 7 Second: 1\nFrame 7 Total: 81", screen);
     }
 
     [Fact]
@@ -153,7 +153,8 @@ public class GameTests
     {
         StartFrames();
         string screen = Play(Enumerable.Repeat(Frame("pins 10"), 9).SelectMany(f => f).Concat(Frame("pins 10", "pins 3", "pins 7")).ToArray());
-        Assert.Contains("Frame 10 First: X\nFrame 10 Second: 3\nFrame 10 Third: /", screen);
+        // Frame 9's bonus is frame 10's first two throws, each counted once.
+        Assert.Contains("Frame 9 Total: 263\nFrame 10 First: X\nFrame 10 Second: 3\nFrame 10 Third: /\nFrame 10 Total: 283", screen);
         Assert.Contains("Dialogue Text: You did it!", screen);
         screen = Play("e");
         Assert.Contains("Game Over Title: You saved the planet!", screen);
