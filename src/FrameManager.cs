@@ -60,7 +60,7 @@ public class FrameManager : MonoBehaviour
     /// </summary>
     public void AddThrowToFrame(int score)
     {
-        bool frameOver = false;
+        bool anotherThrow = false;
         // Stops pins and ball reporting again until they are reset for the next throw.
         foreach (GameObject pin in pins)
         {
@@ -108,15 +108,14 @@ public class FrameManager : MonoBehaviour
                 if (currentFrame + 1 == 10)
                 {
                     NewThrow(false);
-                    frameOver = true;
+                    anotherThrow = true;
                 }
             }
             else
             {
                 firstScores[currentFrame].text = score.ToString();
-                // frameOver here means another throw follows, not that the frame is finished.
                 NewThrow(false);
-                frameOver = true;
+                anotherThrow = true;
             }
         }
         else if (frames[currentFrame].currentThrow == 2)
@@ -142,7 +141,7 @@ public class FrameManager : MonoBehaviour
             if ((frames[currentFrame].strike || frames[currentFrame].spare) && currentFrame + 1 == 10)
             {
                 NewThrow(false);
-                frameOver = true;
+                anotherThrow = true;
             }
         }
         else if (frames[currentFrame].currentThrow == 3)
@@ -169,7 +168,7 @@ public class FrameManager : MonoBehaviour
         frameTotals[currentFrame].text = frames[currentFrame].totalOnFrame.ToString();
         overallTotalText.text = currentTotal.ToString();
         // Frames that get another throw skip EndOfFrame; its coroutine starts the next frame.
-        if (!frameOver && currentFrame < 10)
+        if (!anotherThrow && currentFrame < 10)
         {
             StartCoroutine(EndOfFrame());
         }
