@@ -27,7 +27,7 @@ public class Wizard : MonoBehaviour
     private GameManager gm;
     private FrameManager fm;
     private AudioSource audioSource;
-    private Blur b;
+    private Blur blur;
 
     // Start is called once before the first execution of Update after the MonoBehaviour is created
     void Start()
@@ -35,7 +35,7 @@ public class Wizard : MonoBehaviour
         gm = FindFirstObjectByType<GameManager>();
         fm = FindFirstObjectByType<FrameManager>();
         audioSource = GetComponent<AudioSource>();
-        b = FindFirstObjectByType<Blur>();
+        blur = FindFirstObjectByType<Blur>();
     }
 
     public void PlayDialogue(DialogueState state)
@@ -83,7 +83,7 @@ public class Wizard : MonoBehaviour
                 player.SetActive(false);
                 ball.SetActive(false);
                 gm.playing = "Game Over";
-                b.ToggleBlur();
+                blur.ToggleBlur();
                 // Frees the cursor so the game-over buttons can be clicked.
                 Cursor.lockState = CursorLockMode.None;
                 gameOverBox.SetActive(true);
