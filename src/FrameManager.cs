@@ -334,7 +334,7 @@ public class FrameManager : MonoBehaviour
         // Full rack when the third throw follows no strike, when the second throw follows a
         // strike, or when the second frame-10 throw was also a strike; otherwise fallen pins are
         // hidden and standing ones set upright.
-        if ((thirdThrow && !strikeOnLastFrame) || (!thirdThrow & strikeOnLastFrame)
+        if ((thirdThrow && !strikeOnLastFrame) || (!thirdThrow && strikeOnLastFrame)
             || (thirdThrow && frames[9].secondThrow == 10))
         {
             ResetPins();
